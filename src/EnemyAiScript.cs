@@ -98,7 +98,7 @@ public class EnemyAiScript : MonoBehaviour
 			return;
 		}
 
-		if (!canFollow || !Target || Target.GetComponent<PlayerHealth> ().die) {
+		if (!canFollow || !Target || Target.GetComponent<HealthScript> ().isDead) {
 			return;
 		}
 
