@@ -138,8 +138,14 @@ namespace UnityEngine
         internal static void StopRoutines(GameObject go)
         {
             foreach (Component c in go.components)
-                if (c is MonoBehaviour m) m.routines.Clear();
+                if (c is MonoBehaviour m) Stop(m);
             foreach (Transform child in go.transform.children) StopRoutines(child.gameObject);
+        }
+
+        internal static void Stop(MonoBehaviour m)
+        {
+            foreach (Coroutine c in m.routines) c.done = true;
+            m.routines.Clear();
         }
 
         static List<MonoBehaviour> Behaviours(bool includeDisabled)
@@ -161,12 +167,11 @@ namespace UnityEngine
         static void StepRoutines(bool endOfFrame)
         {
             foreach (MonoBehaviour m in Behaviours(true))
+            {
                 foreach (Coroutine c in m.routines.ToArray())
-                    if (!c.done && m.gameObject.activeInHierarchy && m.routines.Contains(c) && c.Ready(endOfFrame))
-                    {
-                        c.Step();
-                        if (c.done) m.routines.Remove(c);
-                    }
+                    if (!c.done && m.gameObject.activeInHierarchy && c.Ready(endOfFrame)) c.Step();
+                m.routines.RemoveAll(c => c.done);
+            }
         }
 
         internal static MethodInfo Method(Type type, string name)

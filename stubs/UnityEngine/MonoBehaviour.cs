@@ -58,6 +58,7 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal bool done;
         object waitFor;
+        Coroutine waiter;
         double until;
         int stepFrame;
 
@@ -66,19 +67,25 @@ namespace UnityEngine
             if (waitFor is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame || Engine.frame <= stepFrame) return false;
             if (waitFor is WaitForSeconds) return Time.timeD + 1e-6 >= until;
-            if (waitFor is Coroutine c) return c.done;
-            return true;
+            return !(waitFor is Coroutine);
         }
 
+        // A coroutine that waits for another resumes as soon as that one ends.
         internal void Step()
         {
             stepFrame = Engine.frame;
-            if (!routine.MoveNext())
+            do
             {
-                done = true;
-                return;
+                if (!routine.MoveNext())
+                {
+                    done = true;
+                    if (waiter != null && !waiter.done) waiter.Step();
+                    return;
+                }
+                waitFor = routine.Current;
             }
-            waitFor = routine.Current;
+            while (waitFor is Coroutine c && c.done);
+            if (waitFor is Coroutine inner) inner.waiter = this;
             if (waitFor is WaitForSeconds w) until = Time.timeD + w.seconds;
         }
     }

@@ -237,7 +237,7 @@ namespace UnityEngine
         {
             base.DestroyNow();
             gameObject.components.Remove(this);
-            if (this is MonoBehaviour m) m.routines.Clear();
+            if (this is MonoBehaviour m) Engine.Stop(m);
         }
     }
 
