@@ -110,6 +110,7 @@ public static class Scenes
         GameObject blood = Engine.Prefab(new GameObject("Blood"));
         GameObject player = Obj("Player");
         player.tag = "Player";
+        Obj("Body", player);
         player.AddComponent<Animator>();
         player.AddComponent<AudioSource>();
         player.AddComponent<Collider>();
