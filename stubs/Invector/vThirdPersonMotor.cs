@@ -76,7 +76,9 @@ namespace Invector.CharacterController
             if (isRolling && (rollTime -= Time.fixedDeltaTime) <= 0) isRolling = false;
             if (lockMovement || ragdolled || !onGround) return;
             speed = input.magnitude;
-            transform.position = transform.position + new Vector3(input.x, 0, input.y) * ((canSprint ? sprintSpeed : moveSpeed) * Time.fixedDeltaTime);
+            Vector3 step = new Vector3(input.x, 0, input.y) * ((canSprint ? sprintSpeed : moveSpeed) * Time.fixedDeltaTime);
+            transform.position = transform.position + step;
+            if (draggableBox) draggableBox.transform.position = draggableBox.transform.position + step;
             RotateWithCamera();
         }
 
@@ -94,18 +96,9 @@ namespace Invector.CharacterController
             ReduceStamina(rollStamina, false);
         }
 
-        // The box's object follows the character until it is dropped.
-        protected void DragBox(GameObject box, vTriggerDragable trigger)
-        {
-            draggableBox = trigger;
-            box.transform.parent = transform;
-        }
-
-        protected void DropBox()
-        {
-            draggableBox.transform.parent = null;
-            draggableBox = null;
-        }
+        // The box moves with the character until it is dropped.
+        protected void DragBox(GameObject box, vTriggerDragable trigger) { draggableBox = trigger; }
+        protected void DropBox() { draggableBox = null; }
 
         // The nearest active object with an action tag within actionReach, not part of this character.
         protected GameObject CheckActionObject()
