@@ -7,56 +7,33 @@ using Xunit;
 // L9-L18 and L23 on the example's level scene (its player and guards), with the objects each job adds.
 public class CombatTests : EngineTest
 {
-    UIManager ui;
-    GameObject player;
-    GameObject[] enemies;
-
-    void Level(int n, System.Action extra = null)
-    {
-        Scenes.RegisterAll();
-        Engine.Open(() =>
-        {
-            Scenes.Level(n);
-            ui = Object.FindObjectOfType<UIManager>();
-            player = GameObject.FindGameObjectWithTag("Player");
-            enemies = GameObject.FindGameObjectsWithTag("Enemy");
-            if (extra != null) extra();
-        }, "Level" + n, n);
-        Engine.Frame();
-    }
-
     static Slider Health(GameObject go) { return go.GetComponent<HealthScript>().HealthSlider; }
-    Collider PlayerCollider { get { return player.GetComponent<Collider>(); } }
 
     [Fact]
     public void DamageHurtsThenKillsAndTheLastDeathSucceeds()
     {
-        GameObject after = null;
-        Level(4, () =>
-        {
-            enemies[0].GetComponent<HealthScript>().HealthDecreaseFactor = 1.5f;
-            enemies[0].GetComponent<HealthScript>().EnableAfterDeath = after = new GameObject("Loot");
-            after.SetActive(false);
-        });
-        enemies[0].SendMessage("ApplyDamage", 20f);
-        Assert.Equal(70, Health(enemies[0]).value);
-        Assert.True(enemies[0].GetComponent<Animator>().GetBool("GetHit"));
-        Assert.True(enemies[0].GetComponent<AudioSource>().isPlaying);
+        Level(4);
+        GameObject e = enemies[0];
+        HealthScript h = e.GetComponent<HealthScript>();
+        h.HealthDecreaseFactor = 1.5f;
+        h.EnableAfterDeath = new GameObject("Loot");
+        h.EnableAfterDeath.SetActive(false);
+        e.SendMessage("ApplyDamage", 20f);
+        Assert.Equal(70, h.HealthSlider.value);
+        Assert.True(e.GetComponent<Animator>().GetBool("GetHit"));
+        Assert.True(e.GetComponent<AudioSource>().isPlaying);
         Assert.True(GameObject.Find("Blood(Clone)"));
         Engine.Run(0.72f);
-        Assert.False(enemies[0].GetComponent<Animator>().GetBool("GetHit"));
-        enemies[0].SendMessage("ApplyDamage", 50f);
+        Assert.False(e.GetComponent<Animator>().GetBool("GetHit"));
+        e.SendMessage("ApplyDamage", 50f);
         Assert.Equal(2, HealthScript.EnemyCount);
-        Assert.True(enemies[0].GetComponent<HealthScript>().isDead);
-        Assert.True(enemies[0].GetComponent<Animator>().GetBool("Dead"));
-        Assert.False(enemies[0].GetComponent<Collider>().enabled);
-        Assert.False(Health(enemies[0]).gameObject.activeSelf);
-        Assert.True(after.activeSelf);
+        Assert.True(h.isDead && e.GetComponent<Animator>().GetBool("Dead") && h.EnableAfterDeath.activeSelf);
+        Assert.False(e.GetComponent<Collider>().enabled || h.HealthSlider.gameObject.activeSelf);
         Engine.Run(2.1f);
         Assert.False(GameObject.Find("Blood(Clone)"));
-        Assert.Null(enemies[0].GetComponent<bl_MiniMapItem>());
+        Assert.Null(e.GetComponent<bl_MiniMapItem>());
         Engine.Run(4f);
-        Assert.False(enemies[0]);
+        Assert.False(e);
 
         enemies[1].SendMessage("ApplyDamage", 100f);
         enemies[2].SendMessage("ApplyDamage", 100f);
@@ -68,14 +45,14 @@ public class CombatTests : EngineTest
     [Fact]
     public void LastDeathWithAnEndPointShowsItAfterHalfASecond()
     {
-        GameObject end = new GameObject("EndPoint");
-        Level(10, () =>
+        Level(10);
+        GameObject end = Obj("EndPoint");
+        end.SetActive(false);
+        foreach (GameObject e in enemies)
         {
-            end = new GameObject("EndPoint");
-            end.SetActive(false);
-            foreach (GameObject e in enemies) e.GetComponent<HealthScript>().EndPoint = end;
-        });
-        foreach (GameObject e in enemies) e.SendMessage("ApplyDamage", 100f);
+            e.GetComponent<HealthScript>().EndPoint = end;
+            e.SendMessage("ApplyDamage", 100f);
+        }
         Engine.Run(0.4f);
         Assert.False(end.activeSelf);
         Engine.Run(0.2f);
@@ -139,11 +116,12 @@ public class CombatTests : EngineTest
         enemies[1].SendMessage("EnableAI");
         Assert.True(enemies[2].GetComponent<EnemyAiScript>().canFollow);
         Assert.True(enemies[2].transform.FindChild("Canvas").gameObject.activeSelf);
-        enemies[1].GetComponent<HealthScript>().EndPoint = new GameObject("End");
-        enemies[1].GetComponent<HealthScript>().EndPoint.SetActive(false);
+        HealthScript last = enemies[1].GetComponent<HealthScript>();
+        last.EndPoint = Obj("End");
+        last.EndPoint.SetActive(false);
         HealthScript.EnemyCount = 1;
-        enemies[1].SendMessage("SpecialAttackDead");
-        Assert.True(enemies[1].GetComponent<HealthScript>().EndPoint.activeSelf);
+        last.SpecialAttackDead();
+        Assert.True(last.EndPoint.activeSelf);
     }
 
     // Counts the attacks started, as the animator parameters rise.
@@ -363,26 +341,28 @@ public class CombatTests : EngineTest
         return s;
     }
 
+    static int Thrown() { return System.Array.FindAll(GameObject.FindGameObjectsWithTag("Untagged"), g => g.name == "Shuriken(Clone)").Length; }
+
     [Fact]
     public void ShurikenAreThrownInThreesByEnemiesAndByPlayersWhoBoughtThem()
     {
         Level(4);
         SpawnShuriken enemy = Thrower(enemies[0], false);
         enemy.SendMessage("StartShuriken");
-        GameObject[] thrown = System.Array.FindAll(GameObject.FindGameObjectsWithTag("Untagged"), g => g.name == "Shuriken(Clone)");
-        Assert.Equal(3, thrown.Length);
-        Assert.Equal(20, thrown[0].GetComponent<Rigidbody>().velocity.magnitude, 3);
+        GameObject thrown = GameObject.Find("Shuriken(Clone)");
+        Assert.Equal(3, Thrown());
+        Assert.Equal(20, thrown.GetComponent<Rigidbody>().velocity.magnitude, 3);
         Engine.Run(1.48f);
-        Assert.True(thrown[0]);
+        Assert.True(thrown);
         Engine.Run(0.04f);
-        Assert.False(thrown[0]);
+        Assert.Equal(0, Thrown());
 
         SpawnShuriken mine = Thrower(player, true);
         mine.SendMessage("StartShuriken");
-        Assert.Single(System.Array.FindAll(GameObject.FindGameObjectsWithTag("Untagged"), g => g.name == "Shuriken(Clone)"));
+        Assert.Equal(1, Thrown());
         PlayerPrefs.SetInt("BuyBtn4", 1);
         mine.SendMessage("StartShuriken");
-        Assert.Equal(4, System.Array.FindAll(GameObject.FindGameObjectsWithTag("Untagged"), g => g.name == "Shuriken(Clone)").Length);
+        Assert.Equal(4, Thrown());
     }
 
     [Fact]

@@ -15,6 +15,30 @@ public abstract class EngineTest
         HealthScript.EnemyCount = 0;
     }
 
+    protected UIManager ui;
+    protected GamePlayManager game;
+    protected GameObject player;
+    protected GameObject[] enemies;
+
+    // Opens the example's level n and runs its first frame; extra adds the job's own objects while
+    // the scene is built.
+    protected void Level(int n, System.Action extra = null)
+    {
+        Scenes.RegisterAll();
+        Engine.Open(() =>
+        {
+            Scenes.Level(n);
+            ui = Object.FindObjectOfType<UIManager>();
+            game = Object.FindObjectOfType<GamePlayManager>();
+            player = GameObject.FindGameObjectWithTag("Player");
+            enemies = GameObject.FindGameObjectsWithTag("Enemy");
+            if (extra != null) extra();
+        }, "Level" + n, n);
+        Engine.Frame();
+    }
+
+    protected Collider PlayerCollider { get { return player.GetComponent<Collider>(); } }
+
     protected static T Add<T>(string name, GameObject parent = null) where T : Component, new()
     {
         var go = new GameObject(name);

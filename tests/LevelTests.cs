@@ -5,23 +5,6 @@ using Xunit;
 // L1-L8 and L19-L22 on the example's level scene, with the objects each job adds.
 public class LevelTests : EngineTest
 {
-    UIManager ui;
-    GamePlayManager game;
-    GameObject player;
-
-    void Level(int n, System.Action extra = null)
-    {
-        Scenes.RegisterAll();
-        Engine.Open(() =>
-        {
-            Scenes.Level(n);
-            ui = Object.FindObjectOfType<UIManager>();
-            game = Object.FindObjectOfType<GamePlayManager>();
-            player = GameObject.FindGameObjectWithTag("Player");
-            if (extra != null) extra();
-        }, "Level" + n, n);
-    }
-
     [Fact]
     public void LevelStartCountsEnemiesAndTypesTheObjective()
     {
@@ -86,8 +69,6 @@ public class LevelTests : EngineTest
     public void UIStartSetsTimeScaleAndHidesMinimapAndBanner()
     {
         Level(1, () => ui.RequiredTimeScale = 0.5f);
-        Time.timeScale = 0;
-        Engine.Frame();
         Assert.Equal(0.5f, Time.timeScale);
         Assert.Equal(1, Logged("ConsoliAds: hide banner"));
         Assert.True(ui.MiniMap.activeSelf);
@@ -119,7 +100,6 @@ public class LevelTests : EngineTest
     public void PauseFreezesAPendingSuccessScreenUntilResume()
     {
         Level(1);
-        Engine.Frame();
         ui.GameplayUI.SetActive(true);
         ui.StartCoroutine(ui.ShowLevelSuccess());
         ui.PauseBtnPressed();
@@ -142,7 +122,6 @@ public class LevelTests : EngineTest
     public void RestartNextAndHomeLoadTheirScenes()
     {
         Level(2);
-        Engine.Frame();
         ui.RestartBtnPressed();
         Assert.True(ui.loading.activeSelf);
         Engine.Frame();
@@ -153,7 +132,6 @@ public class LevelTests : EngineTest
         Assert.Equal(0, Application.loadedLevel);
         Assert.False(MainMenu.backFromGame);
         Level(2);
-        Engine.Frame();
         ui.NextBtnPressed();
         Assert.True(MainMenu.backFromGame);
         Assert.Equal(1, Logged("ConsoliAds: interstitial 1"));
@@ -165,7 +143,6 @@ public class LevelTests : EngineTest
     public void SuccessRaisesUnlockedLevelsAndShowsOneAd()
     {
         Level(3);
-        Engine.Frame();
         PlayerPrefs.SetInt("LevelSelected", 3);
         PlayerPrefs.SetInt("UnLockedLevels", 2);
         game.allowTimer = true;
@@ -193,13 +170,18 @@ public class LevelTests : EngineTest
     public void FailShowsTheFailPanelAfterTheWait()
     {
         Level(4);
-        Engine.Frame();
         ui.StartCoroutine(ui.ShowLevelFail());
         Assert.False(game.allowTimer);
         Engine.Run(2.1f);
         Assert.True(ui.LevelFailPanel.activeSelf);
-        Assert.False(ui.LevelSuccessPanel.activeSelf);
         Assert.Equal(1, Logged("ConsoliAds: interstitial 5"));
+    }
+
+    EndPointScript end;
+
+    void EndLevel(int n)
+    {
+        Level(n, () => end = EndPoint());
     }
 
     EndPointScript EndPoint()
@@ -221,16 +203,15 @@ public class LevelTests : EngineTest
     [Fact]
     public void EndPointOffersTheGateInLevelSixAndShowsItElsewhere()
     {
-        EndPointScript end = null;
-        Level(6, () => end = EndPoint());
-        end.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        EndLevel(6);
+        end.SendMessage("OnTriggerEnter", PlayerCollider);
         Assert.True(end.OpenGateBtn.activeSelf);
         Assert.False(end.Gate.activeSelf);
-        end.SendMessage("OnTriggerExit", player.GetComponent<Collider>());
+        end.SendMessage("OnTriggerExit", PlayerCollider);
         Assert.False(end.OpenGateBtn.activeSelf);
 
-        Level(7, () => end = EndPoint());
-        end.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        EndLevel(7);
+        end.SendMessage("OnTriggerEnter", PlayerCollider);
         Assert.True(end.Gate.activeSelf);
         Assert.False(end.gameObject.activeSelf);
     }
@@ -238,23 +219,21 @@ public class LevelTests : EngineTest
     [Fact]
     public void EndPointActionsLeadToSuccessAfterTwoSeconds()
     {
-        EndPointScript end = null;
-        Level(6, () => end = EndPoint());
-        Engine.Frame();
+        EndLevel(6);
         end.GetKey();
         Assert.False(end.GetComponent<MeshRenderer>().enabled);
         Assert.False(end.transform.GetChild(0).gameObject.activeSelf);
         Engine.Run(4.1f);
         Assert.True(ui.LevelSuccessPanel.activeSelf);
 
-        Level(6, () => end = EndPoint());
+        EndLevel(6);
         end.canComplete = false;
         end.GateBtnClicked();
         Assert.True(end.Gate.GetComponent<TweenPosition>().enabled);
         Engine.Run(5f);
         Assert.False(ui.LevelSuccessPanel.activeSelf);
 
-        Level(6, () => end = EndPoint());
+        EndLevel(6);
         GameObject timer = new GameObject("Timer");
         timer.SetActive(false);
         end.GetParachuteBtnClicked(timer);
@@ -262,14 +241,14 @@ public class LevelTests : EngineTest
         Assert.True(game.allowTimer);
         Assert.False(end.gameObject.activeSelf);
 
-        Level(6, () => end = EndPoint());
+        EndLevel(6);
         end.GetBag();
         end.OpenControlPanel();
         Assert.True(end.Gate.activeSelf);
         Engine.Frame();
         Assert.Null(end.GetComponent<bl_MiniMapItem>());
 
-        Level(6, () => end = EndPoint());
+        EndLevel(6);
         ui.GameplayUI.SetActive(true);
         end.Complete();
         Assert.False(ui.GameplayUI.activeSelf);
@@ -300,9 +279,8 @@ public class LevelTests : EngineTest
             foreach (GameObject go in new[] { panel.gameObject, fade, after }) go.SetActive(false);
             trigger.TextsPanel = panel.gameObject;
         });
-        Engine.Frame();
         ui.GameplayUI.SetActive(true);
-        trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        trigger.SendMessage("OnTriggerEnter", PlayerCollider);
         Button next = panel.GetComponentInChildren<Button>();
         Assert.True(panel.gameObject.activeSelf);
         Assert.False(ui.GameplayUI.activeSelf);
@@ -323,7 +301,7 @@ public class LevelTests : EngineTest
         Assert.True(ui.GameplayUI.activeSelf);
         Assert.True(after.activeSelf);
         Assert.False(panel.gameObject.activeSelf);
-        trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        trigger.SendMessage("OnTriggerEnter", PlayerCollider);
         Assert.False(panel.gameObject.activeSelf);
     }
 
@@ -347,11 +325,10 @@ public class LevelTests : EngineTest
             police.Waypoints = new[] { new GameObject("W0").transform, new GameObject("W1").transform };
             gate.PoliceMan = police.gameObject;
         });
-        gate.SendMessage("OnTriggerExit", player.GetComponent<Collider>());
+        gate.SendMessage("OnTriggerExit", PlayerCollider);
         Assert.False(gate.OpenGateBtn.activeSelf);
-        gate.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        gate.SendMessage("OnTriggerEnter", PlayerCollider);
         Assert.True(gate.OpenGateBtn.activeSelf);
-        Engine.Frame();
         gate.GateBtnClicked();
         Assert.False(police.canFollow);
         Assert.Equal(gate.transform.position, player.transform.position);

@@ -11,9 +11,8 @@ public class PlayerTests : EngineTest
 
     public PlayerTests()
     {
-        Engine.Open(() => Scenes.Level(1), "Level1", 1);
-        Engine.Frame();
-        ctl = Object.FindObjectOfType<vTopDownController>();
+        Level(1);
+        ctl = player.GetComponent<vTopDownController>();
         cam = Object.FindObjectOfType<vThirdPersonCamera>();
     }
 
@@ -110,7 +109,7 @@ public class PlayerTests : EngineTest
         Assert.True(ctl.canSprint);
         Assert.True(ctl.currentStamina < ctl.maxStamina);
         Press("Crouch");
-        Assert.True(player().GetComponent<Animator>().GetBool("Crouch"));
+        Assert.True(player.GetComponent<Animator>().GetBool("Crouch"));
         Press("Crouch");
         Input.SetAxis("Horizontal", 0);
         ctl.currentStamina = 30;
@@ -130,8 +129,6 @@ public class PlayerTests : EngineTest
         Press("Strafe");
         Assert.True(ctl.strafing);
     }
-
-    static GameObject player() { return GameObject.FindGameObjectWithTag("Player"); }
 
     [Fact]
     public void ActionTriggersPromptAndStartTheAction()
@@ -153,7 +150,7 @@ public class PlayerTests : EngineTest
         Press("Interact");
         Assert.True(ctl.climbUp);
         Assert.Equal(30, ctl.transform.eulerAngles.y, 1);
-        Assert.True(player().GetComponent<Animator>().GetBool("ResetState"));
+        Assert.True(player.GetComponent<Animator>().GetBool("ResetState"));
         climb.transform.position = new Vector3(9, 0, 0);
         Engine.Frame();
         Assert.False(ctl.hud.showInteractiveText);
@@ -191,7 +188,7 @@ public class PlayerTests : EngineTest
     [Fact]
     public void AttacksNeedStaminaAboveTheirCost()
     {
-        ctl.meleeManager.unarmed = player().AddComponent<vMeleeWeapon>();
+        ctl.meleeManager.unarmed = player.AddComponent<vMeleeWeapon>();
         ctl.meleeManager.unarmed.staminaCost = 20;
         ctl.currentStamina = 20;
         ctl.recoveryDelay = 5;
@@ -205,7 +202,7 @@ public class PlayerTests : EngineTest
         Assert.True(ctl.animator.GetBool("ShootAttack"));
         Assert.True(ctl.animator.GetBool("StealthAttack"));
 
-        GameObject enemy = GameObject.FindGameObjectWithTag("Enemy");
+        GameObject enemy = enemies[0];
         ctl.Enemy = enemy;
         ctl.RefPos = Obj("RefPos", enemy).transform;
         ctl.RefPos.gameObject.AddComponent<Collider>();
@@ -217,7 +214,7 @@ public class PlayerTests : EngineTest
         Assert.True(ctl.RefPos.position == ctl.transform.position);
         Assert.False(ctl.AttackBtn.activeSelf);
 
-        ctl.meleeManager.currentMeleeWeaponLA = player().AddComponent<vMeleeWeapon>();
+        ctl.meleeManager.currentMeleeWeaponLA = player.AddComponent<vMeleeWeapon>();
         ctl.meleeManager.currentMeleeWeaponLA.meleeType = vMeleeWeapon.MeleeType.Defense;
         Input.SetButton("Defense", true);
         Engine.Frame();
