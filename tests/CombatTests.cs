@@ -16,7 +16,7 @@ public class CombatTests : EngineTest
         GameObject e = enemies[0];
         HealthScript h = e.GetComponent<HealthScript>();
         h.HealthDecreaseFactor = 1.5f;
-        h.EnableAfterDeath = new GameObject("Loot");
+        h.EnableAfterDeath = Obj("Loot");
         h.EnableAfterDeath.SetActive(false);
         e.SendMessage("ApplyDamage", 20f);
         Assert.Equal(70, h.HealthSlider.value);
@@ -67,7 +67,7 @@ public class CombatTests : EngineTest
         {
             HealthScript h = enemies[0].GetComponent<HealthScript>();
             h.HealthSlider = null;
-            h.healthBar = new GameObject("Bar");
+            h.healthBar = Obj("Bar");
         });
         enemies[0].SendMessage("ApplyDamage", 20f);
         Assert.Equal(0.8f, enemies[0].GetComponent<HealthScript>().healthBar.transform.localScale.y, 4);
@@ -144,7 +144,7 @@ public class CombatTests : EngineTest
         Level(4, () =>
         {
             enemies[0].GetComponent<EnemyAiScript>().hasGun = true;
-            enemies[0].GetComponent<EnemyAiScript>().Gun = new GameObject("Gun");
+            enemies[0].GetComponent<EnemyAiScript>().Gun = Obj("Gun");
             enemies[0].GetComponent<EnemyAiScript>().Gun.SetActive(false);
         });
         EnemyAiScript ai = enemies[0].GetComponent<EnemyAiScript>();
@@ -204,7 +204,7 @@ public class CombatTests : EngineTest
             ai.Waypoints = points = new Transform[2];
             for (int i = 0; i < 2; i++)
             {
-                points[i] = new GameObject("W" + i).transform;
+                points[i] = Obj("W" + i).transform;
                 points[i].gameObject.AddComponent<Collider>();
                 points[i].position = new Vector3(10 * i, 0, 0);
             }
@@ -258,7 +258,7 @@ public class CombatTests : EngineTest
         Level(4);
         GameObject zone = Child<StealthAttackCol>(enemies[0], "Zone");
         StealthAttackCol col = zone.GetComponent<StealthAttackCol>();
-        col.AttackBtn = new GameObject("AttackBtn");
+        col.AttackBtn = Obj("AttackBtn");
         col.AttackBtn.SetActive(false);
         vTopDownController controller = player.GetComponent<vTopDownController>();
         player.GetComponent<Animator>().SetBool("Crouch", true);

@@ -41,9 +41,7 @@ public abstract class EngineTest
 
     protected static T Add<T>(string name, GameObject parent = null) where T : Component, new()
     {
-        var go = new GameObject(name);
-        if (parent) go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
+        return Obj(name, parent).AddComponent<T>();
     }
 
     protected static GameObject Obj(string name, GameObject parent = null)

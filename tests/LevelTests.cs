@@ -30,11 +30,11 @@ public class LevelTests : EngineTest
         {
             game.isCutSceneOnStart = true;
             game.waitTime = 2;
-            game.CutSceneParent = cutScene = new GameObject("CutScene");
-            later = new GameObject("Guards");
+            game.CutSceneParent = cutScene = Obj("CutScene");
+            later = Obj("Guards");
             later.SetActive(false);
             game.ObjectsToEnable = new[] { later };
-            new GameObject("cctv");
+            Obj("cctv");
         });
         Engine.Run(2.1f);
         Assert.True(later.activeSelf);
@@ -186,15 +186,15 @@ public class LevelTests : EngineTest
 
     EndPointScript EndPoint()
     {
-        EndPointScript end = new GameObject("EndPoint").AddComponent<EndPointScript>();
+        EndPointScript end = Add<EndPointScript>("EndPoint");
         end.gameObject.AddComponent<MeshRenderer>();
         end.gameObject.AddComponent<Collider>();
         end.gameObject.AddComponent<bl_MiniMapItem>();
-        new GameObject("Key").transform.parent = end.transform;
-        end.Gate = new GameObject("Gate");
+        Obj("Key").transform.parent = end.transform;
+        end.Gate = Obj("Gate");
         end.Gate.AddComponent<TweenPosition>().enabled = false;
         end.Gate.SetActive(false);
-        end.OpenGateBtn = new GameObject("OpenGateBtn");
+        end.OpenGateBtn = Obj("OpenGateBtn");
         end.OpenGateBtn.SetActive(false);
         end.GameUI = ui.GameplayUI;
         return end;
@@ -234,7 +234,7 @@ public class LevelTests : EngineTest
         Assert.False(ui.LevelSuccessPanel.activeSelf);
 
         EndLevel(6);
-        GameObject timer = new GameObject("Timer");
+        GameObject timer = Obj("Timer");
         timer.SetActive(false);
         end.GetParachuteBtnClicked(timer);
         Assert.True(timer.activeSelf);
@@ -264,18 +264,18 @@ public class LevelTests : EngineTest
         GameObject police = null, after = null, fade = null;
         Level(3, () =>
         {
-            police = new GameObject("policeWala");
+            police = Obj("policeWala");
             trigger = police.AddComponent<EndPointTrigger>();
             police.AddComponent<bl_MiniMapItem>();
             police.transform.position = new Vector3(0, 0, 5);
             trigger.GameUI = ui.GameplayUI;
             trigger.panelTexts = new[] { "Hello.", "Go." };
-            panel = new GameObject("TextsPanel").AddComponent<MyTextPanel>();
+            panel = Add<MyTextPanel>("TextsPanel");
             panel.ConversationTextField = panel.gameObject.AddComponent<Text>();
-            new GameObject("Next").AddComponent<Button>().transform.parent = panel.transform;
+            Add<Button>("Next").transform.parent = panel.transform;
             panel.GameUI = ui.GameplayUI;
-            panel.FadeObj = fade = new GameObject("Fade");
-            panel.EnableAfterConv = new[] { after = new GameObject("After") };
+            panel.FadeObj = fade = Obj("Fade");
+            panel.EnableAfterConv = new[] { after = Obj("After") };
             foreach (GameObject go in new[] { panel.gameObject, fade, after }) go.SetActive(false);
             trigger.TextsPanel = panel.gameObject;
         });
@@ -312,17 +312,17 @@ public class LevelTests : EngineTest
         EnemyAiScript police = null;
         Level(2, () =>
         {
-            gate = new GameObject("GateTrigger").AddComponent<OpenGate>();
+            gate = Add<OpenGate>("GateTrigger");
             gate.transform.position = new Vector3(4, 0, 2);
             gate.Player = player;
-            gate.Gate = new GameObject("Gate");
+            gate.Gate = Obj("Gate");
             gate.Gate.AddComponent<TweenRotation>().enabled = false;
-            gate.OpenGateBtn = new GameObject("Btn");
-            gate.HintImage = new GameObject("Hint");
+            gate.OpenGateBtn = Obj("Btn");
+            gate.HintImage = Obj("Hint");
             gate.HintImage.SetActive(false);
             police = Object.FindObjectOfType<EnemyAiScript>();
             police.canRoam = true;
-            police.Waypoints = new[] { new GameObject("W0").transform, new GameObject("W1").transform };
+            police.Waypoints = new[] { Obj("W0").transform, Obj("W1").transform };
             gate.PoliceMan = police.gameObject;
         });
         gate.SendMessage("OnTriggerExit", PlayerCollider);
@@ -350,11 +350,11 @@ public class LevelTests : EngineTest
         Level1CutScene one = null;
         Level(1, () =>
         {
-            one = new GameObject("CutScene").AddComponent<Level1CutScene>();
-            one.FadeObj = new GameObject("Fade");
+            one = Add<Level1CutScene>("CutScene");
+            one.FadeObj = Obj("Fade");
             one.GameCam = GameObject.Find("Main Camera");
             one.GameUI = ui.GameplayUI;
-            one.PoliceToEnable = new[] { new GameObject("Police") };
+            one.PoliceToEnable = new[] { Obj("Police") };
             foreach (GameObject go in new[] { one.FadeObj, one.PoliceToEnable[0] }) go.SetActive(false);
         });
         Engine.Run(4.9f);
@@ -372,12 +372,12 @@ public class LevelTests : EngineTest
         Level2CutScene two = null;
         Level(2, () =>
         {
-            two = new GameObject("CutScene").AddComponent<Level2CutScene>();
-            two.Bag = new GameObject("Bag");
+            two = Add<Level2CutScene>("CutScene");
+            two.Bag = Obj("Bag");
             two.Bag.SetActive(false);
             two.Player = player;
             two.GameCam = GameObject.Find("Main Camera");
-            two.SittingCivilian = new GameObject("Civilian");
+            two.SittingCivilian = Obj("Civilian");
         });
         Assert.False(player.activeSelf);
         Assert.False(two.SittingCivilian.activeSelf);
@@ -392,11 +392,11 @@ public class LevelTests : EngineTest
         Camera third = null;
         Level(4, () =>
         {
-            four = new GameObject("CutScene").AddComponent<Level4CutScene>();
-            four.FadeObj = new GameObject("Fade");
-            four.MissionText = new GameObject("Mission");
+            four = Add<Level4CutScene>("CutScene");
+            four.FadeObj = Obj("Fade");
+            four.MissionText = Obj("Mission");
             foreach (GameObject go in new[] { four.FadeObj, four.MissionText }) go.SetActive(false);
-            third = new GameObject("3rdPersonCamera").AddComponent<Camera>();
+            third = Add<Camera>("3rdPersonCamera");
             third.enabled = false;
         });
         Engine.Run(4.1f);

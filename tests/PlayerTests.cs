@@ -168,7 +168,7 @@ public class PlayerTests : EngineTest
         sword.message = "Sword";
         sword._meleeWeapon = sword.gameObject.AddComponent<vMeleeWeapon>();
         sword._meleeWeapon.damage.value = 10;
-        ctl.btnEquip = new GameObject("Equip");
+        ctl.btnEquip = Obj("Equip");
         ctl.SendMessage("OnTriggerStay", sword.GetComponent<Collider>() ?? sword.gameObject.AddComponent<Collider>());
         Assert.Equal("Sword (10 ATK)", ctl.hud.equipText);
         Input.SetAxis("D-Pad Horizontal", 1);
@@ -206,7 +206,7 @@ public class PlayerTests : EngineTest
         ctl.Enemy = enemy;
         ctl.RefPos = Obj("RefPos", enemy).transform;
         ctl.RefPos.gameObject.AddComponent<Collider>();
-        ctl.AttackBtn = new GameObject("AttackBtn");
+        ctl.AttackBtn = Obj("AttackBtn");
         ctl.inputType = vThirdPersonInput.InputType.Mobile;
         Press("Stealth");
         Assert.True(enemy.GetComponent<HealthScript>().isDead);

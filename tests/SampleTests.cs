@@ -8,11 +8,11 @@ public class SampleTests : EngineTest
     public void CameraSwitchLabelsAndWrapsToOneActiveObject()
     {
         CameraSwitch s = null;
-        var objects = new[] { Obj("A"), Obj("B"), Obj("C") };
+        GameObject[] objects = null;
         Engine.Open(() =>
         {
             s = Add<CameraSwitch>("Switch");
-            s.objects = objects;
+            s.objects = objects = new[] { Obj("A"), Obj("B"), Obj("C") };
             s.text = s.gameObject.AddComponent<Text>();
         });
         Assert.Equal("A", s.text.text);
@@ -59,7 +59,7 @@ public class SampleTests : EngineTest
     [Fact]
     public void EventSystemIsSpawnedOnlyWhenNoneExists()
     {
-        GameObject prefab = Engine.Prefab(new GameObject("EventSystem"));
+        GameObject prefab = Engine.Prefab(Obj("EventSystem"));
         prefab.AddComponent<UnityEngine.EventSystems.EventSystem>();
         for (int existing = 0; existing < 2; existing++)
         {
@@ -87,7 +87,7 @@ public class SampleTests : EngineTest
     [Fact]
     public void EachMenuLoaderMakesItsOwnMenu()
     {
-        GameObject menu = Engine.Prefab(new GameObject("Menu"));
+        GameObject menu = Engine.Prefab(Obj("Menu"));
         Engine.Open(() =>
         {
             Add<MenuSceneLoader>("A").menuUI = menu;
