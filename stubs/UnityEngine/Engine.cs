@@ -58,13 +58,13 @@ namespace UnityEngine
                 if (!m.started && m.gameObject.activeInHierarchy && m.enabled)
                 {
                     m.started = true;
-                    if (Call(m, "Start", null, true) is IEnumerator e) m.StartCoroutine(e);
+                    Call(m, "Start", null);
                 }
             if (Time.timeScale > 0) Phase("FixedUpdate");
             Phase("Update");
             StepRoutines(false);
             foreach (MonoBehaviour m in Behaviours(false))
-                if (m.GetComponent<Animator>() != null) Call(m, "OnAnimatorMove", null, true);
+                if (m.GetComponent<Animator>() != null) Call(m, "OnAnimatorMove", null);
             Phase("LateUpdate");
             StepRoutines(true);
             foreach (var d in destroyQueue.ToArray())
@@ -130,9 +130,9 @@ namespace UnityEngine
             if (!m.awoken)
             {
                 m.awoken = true;
-                Call(m, "Awake", null, true);
+                Call(m, "Awake", null);
             }
-            if (m.enabled && c.gameObject.activeInHierarchy) Call(m, "OnEnable", null, true);
+            if (m.enabled && c.gameObject.activeInHierarchy) Call(m, "OnEnable", null);
         }
 
         internal static void StopRoutines(GameObject go)
@@ -161,7 +161,7 @@ namespace UnityEngine
         static void Phase(string message)
         {
             foreach (MonoBehaviour m in Behaviours(false))
-                if (!m.destroyed && m.enabled && m.gameObject.activeInHierarchy) Call(m, message, null, true);
+                if (!m.destroyed && m.enabled && m.gameObject.activeInHierarchy) Call(m, message, null);
         }
 
         static void StepRoutines(bool endOfFrame)
@@ -183,31 +183,23 @@ namespace UnityEngine
             return methods[(type, name)] = found;
         }
 
-        // Calls the named method of the component, private or inherited, with the value if it takes one.
+        // Calls the named method of the component, private or inherited, with the value if it takes
+        // one; a method that returns an IEnumerator, such as IEnumerator Start, runs as a coroutine.
         internal static bool Call(Component c, string name, object value)
         {
-            if (Method(c.GetType(), name) == null) return false;
-            Call(c, name, value, false);
-            return true;
-        }
-
-        static object Call(Component c, string name, object value, bool _)
-        {
             MethodInfo m = Method(c.GetType(), name);
-            if (m == null) return null;
+            if (m == null) return false;
             ParameterInfo[] p = m.GetParameters();
             object[] args = p.Length == 0 ? null : new[] { value == null || p[0].ParameterType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, p[0].ParameterType) };
             try
             {
-                object result = m.Invoke(c, args);
-                if (result is IEnumerator e && name != "Start" && c is MonoBehaviour mb) mb.StartCoroutine(e);
-                return result;
+                if (m.Invoke(c, args) is IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
             }
             catch (TargetInvocationException e)
             {
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
             }
+            return true;
         }
     }
 
