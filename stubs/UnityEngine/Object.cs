@@ -114,8 +114,6 @@ namespace UnityEngine
         internal bool active = true, isAsset;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
