@@ -80,7 +80,8 @@ public static class Scenes
         menu.BlackImage = Add<Image>("Black", root);
     }
 
-    // A level: the UI, the objective, the player and the level's guards, who wait until alerted.
+    // A level: the UI, the objective, the player with an unarmed attack and the level's guards, who
+    // wait until alerted.
     public static void Level(int level)
     {
         Camera camera = Add<Camera>("Main Camera");
@@ -114,7 +115,10 @@ public static class Scenes
         player.AddComponent<Animator>();
         player.AddComponent<AudioSource>();
         player.AddComponent<Collider>();
-        player.AddComponent<vMeleeManager>();
+        GameObject hand = Obj("Hand", player);
+        hand.tag = "PlayerHand";
+        hand.AddComponent<Collider>();
+        player.AddComponent<vMeleeManager>().unarmed = hand.AddComponent<vMeleeWeapon>();
         HealthScript health = player.AddComponent<HealthScript>();
         health.isPlayer = true;
         health.HealthSlider = Add<Slider>("PlayerHealth", ui.GameplayUI);
@@ -126,7 +130,6 @@ public static class Scenes
         {
             GameObject enemy = Obj("Enemy" + i);
             enemy.tag = "Enemy";
-            enemy.transform.position = new Vector3(i * 3, 0, 40);
             enemy.AddComponent<Animator>();
             enemy.AddComponent<AudioSource>();
             enemy.AddComponent<Collider>();
@@ -140,6 +143,7 @@ public static class Scenes
             enemyHealth.HealthSlider = Add<Slider>("Health", Obj("Canvas", enemy, false));
             enemyHealth.hitSounds = health.hitSounds;
             enemyHealth.bloodObj = blood;
+            enemy.transform.position = new Vector3(i * 3, 0, 40);
         }
     }
 }

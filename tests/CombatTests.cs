@@ -211,6 +211,9 @@ public class CombatTests : EngineTest
         });
         EnemyAiScript roamer = enemies[0].GetComponent<EnemyAiScript>();
         Assert.True(roamer.GetComponent<Animator>().GetBool("Walking"));
+        roamer.GetComponent<Animator>().velocity = new Vector3(0, 0, 1.5f);
+        Engine.Frame();
+        Assert.Equal(1.5f, roamer.GetComponent<NavMeshAgent>().speed);
         Assert.Equal(points[0].position, roamer.GetComponent<NavMeshAgent>().destination);
         roamer.SendMessage("OnTriggerEnter", points[0].GetComponent<Collider>());
         Engine.Frame();

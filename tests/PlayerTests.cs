@@ -60,6 +60,8 @@ public class PlayerTests : EngineTest
         ctl.transform.rotation = Quaternion.Euler(0, 90, 0);
         Engine.Frame();
         Assert.True(new Vector2(-1, 0) == ctl.input);
+        Engine.Frame();
+        Assert.True(new Vector3(0, 0, 0.08f) == ctl.draggableBox.transform.position);
     }
 
     [Fact]
@@ -111,6 +113,12 @@ public class PlayerTests : EngineTest
         Press("Crouch");
         Assert.True(player.GetComponent<Animator>().GetBool("Crouch"));
         Press("Crouch");
+        Collider zone = Near<Collider>("AutoCrouch", ctl.transform.position.x);
+        Engine.Frame();
+        Assert.True(ctl.crouch);
+        zone.transform.position = new Vector3(9, 0, 0);
+        Press("Crouch");
+        Assert.False(ctl.crouch);
         Input.SetAxis("Horizontal", 0);
         ctl.currentStamina = 30;
         Press("Jump");
@@ -148,17 +156,25 @@ public class PlayerTests : EngineTest
         Press("DragBox");
         Assert.Null(ctl.draggableBox);
         Press("Interact");
-        Assert.True(ctl.climbUp);
+        Assert.True(ctl.climbUp && ctl.actions);
         Assert.Equal(30, ctl.transform.eulerAngles.y, 1);
         Assert.True(player.GetComponent<Animator>().GetBool("ResetState"));
         climb.transform.position = new Vector3(9, 0, 0);
-        Engine.Frame();
+        Engine.Run(1f);
         Assert.False(ctl.hud.showInteractiveText);
+        Assert.False(ctl.climbUp || ctl.actions);
 
-        ctl.usingLadder = true;
-        ctl.speed = 1;
+        climb.tag = "EnterLadderBottom";
+        climb.transform.position = ctl.transform.position;
+        Press("Interact");
+        Engine.Run(1f);
+        Assert.True(ctl.usingLadder && ctl.actions);
+        Input.SetAxis("Vertical", 1);
+        Engine.Run(0.04f);
+        Assert.True(climb.transform.position == ctl.transform.position);
         ctl.SendMessage("OnTriggerStay", Near<Collider>("ExitLadderTop"));
-        Assert.True(ctl.exitLadderTop);
+        Engine.Run(1.1f);
+        Assert.False(ctl.usingLadder || ctl.exitLadderTop);
     }
 
     [Fact]
@@ -188,7 +204,6 @@ public class PlayerTests : EngineTest
     [Fact]
     public void AttacksNeedStaminaAboveTheirCost()
     {
-        ctl.meleeManager.unarmed = player.AddComponent<vMeleeWeapon>();
         ctl.meleeManager.unarmed.staminaCost = 20;
         ctl.currentStamina = 20;
         ctl.recoveryDelay = 5;
@@ -227,18 +242,21 @@ public class PlayerTests : EngineTest
     [Fact]
     public void LockOnTogglesAndSwitchesTargets()
     {
+        enemies[1].transform.position = new Vector3(-2, 0, 3);
         Press("LockOn");
         Assert.True(ctl.lockIntoTarget);
-        Assert.True(cam.lockOn);
-        cam.lockTarget = cam.transform;
+        Assert.Same(enemies[1].transform, cam.lockTarget);
         Input.SetKey(KeyCode.X, true);
-        Engine.Run(0.06f);
-        Assert.Equal(3, cam.targetChanges);
+        Engine.Frame();
         Input.SetKey(KeyCode.X, false);
+        Assert.Same(enemies[0].transform, cam.lockTarget);
         ctl.inputType = vThirdPersonInput.InputType.Controler;
         Input.SetAxis("RightAnalogHorizontal", -1);
         Engine.Frame();
-        Assert.Equal(2, cam.targetChanges);
+        Assert.Same(enemies[1].transform, cam.lockTarget);
+        ctl.inputType = vThirdPersonInput.InputType.KeyBoard;
+        Press("LockOn");
+        Assert.Null(cam.lockTarget);
     }
 
     [Fact]

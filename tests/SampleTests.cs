@@ -88,11 +88,13 @@ public class SampleTests : EngineTest
     public void EachMenuLoaderMakesItsOwnMenu()
     {
         GameObject menu = Engine.Prefab(Obj("Menu"));
+        Obj("Panel", menu);
         Engine.Open(() =>
         {
             Add<MenuSceneLoader>("A").menuUI = menu;
             Add<MenuSceneLoader>("B").menuUI = menu;
         });
         Assert.Equal(2, System.Array.FindAll(GameObject.FindGameObjectsWithTag("Untagged"), g => g.name == "Menu(Clone)").Length);
+        Assert.Equal(1, GameObject.Find("Menu(Clone)").transform.childCount);
     }
 }

@@ -67,8 +67,6 @@ namespace Invector
         public string currentStateName = "Default";
         public Transform lockTarget;
         public float mouseX, mouseY, distance = 5f;
-        public bool lockOn;
-        public int targetChanges;
 
         public void ChangeState(string stateName, bool smooth) { currentStateName = stateName; }
 
@@ -80,8 +78,27 @@ namespace Invector
         }
 
         public void Zoom(float scroll) { distance = Math.Max(1f, distance - scroll); }
-        void UpdateLockOn(bool value) { lockOn = value; }
-        void ChangeTarget(int side) { targetChanges += side; }
+
+        // Locks onto the guard nearest the player, or lets go.
+        void UpdateLockOn(bool value)
+        {
+            lockTarget = null;
+            Vector3 player = GameObject.FindGameObjectWithTag("Player").transform.position;
+            if (value)
+                foreach (GameObject guard in GameObject.FindGameObjectsWithTag("Enemy"))
+                    if (!lockTarget || Vector3.Distance(guard.transform.position, player) < Vector3.Distance(lockTarget.position, player))
+                        lockTarget = guard.transform;
+        }
+
+        // Moves the lock to the next guard on that side of the view: right (1) or left (-1).
+        void ChangeTarget(int side)
+        {
+            GameObject[] guards = GameObject.FindGameObjectsWithTag("Enemy");
+            float[] across = Array.ConvertAll(guards, g => (Quaternion.Inverse(transform.rotation) * g.transform.position).x);
+            Array.Sort(across, guards);
+            int next = Array.FindIndex(guards, g => g.transform == lockTarget) + side;
+            if (next >= 0 && next < guards.Length) lockTarget = guards[next].transform;
+        }
     }
 
     public class vHUDController : MonoBehaviour

@@ -41,7 +41,7 @@ namespace Invector.CharacterController
         public vThirdPersonInput.InputType inputType = vThirdPersonInput.InputType.KeyBoard;
         public LocomotionType locomotionType = LocomotionType.FreeWithStrafe;
         public vThirdPersonActions actionsController = new vThirdPersonActions();
-        public float maxStamina = 200f, staminaRecovery = 20f, rollStamina = 25f, rollDuration = 0.6f, moveSpeed = 4f, sprintSpeed = 6f, freeRotationSpeed = 10f, actionReach = 1f;
+        public float maxStamina = 200f, staminaRecovery = 20f, rollStamina = 25f, rollDuration = 0.6f, actionDuration = 1f, moveSpeed = 4f, sprintSpeed = 6f, freeRotationSpeed = 10f, actionReach = 1f;
         public float currentStamina, recoveryDelay, speed;
         public bool lockMovement, ragdolled, actions, inAttack, canMoveLeft = true, canMoveRight = true, stopMove, onGround = true, isJumping, isRolling, usingLadder, roll, hitRecoil, quickTurn;
         public bool strafing, crouch, canSprint, autoCrouch, jump, lockIntoTarget, blocking, exitLadderBottom, exitLadderTop;
@@ -54,7 +54,7 @@ namespace Invector.CharacterController
         public vThirdPersonCamera tpCamera;
         public vHUDController hud;
         public vMeleeManager meleeManager;
-        float rollTime;
+        float rollTime, actionTime;
 
         protected void Init()
         {
@@ -66,20 +66,39 @@ namespace Invector.CharacterController
             currentStamina = maxStamina;
         }
 
-        // Recovers stamina once recoveryDelay has run out, takes the jump flag, ends a roll and moves
-        // the character on the ground by input.
+        // Recovers stamina once recoveryDelay has run out, takes the jump and autoCrouch flags, ends a
+        // roll or an action and moves the character on the ground by input: in its own space while
+        // dragging a box, not at all on a ladder, where speed is the signed vertical input.
         protected void UpdateMotor()
         {
             if (recoveryDelay > 0) recoveryDelay -= Time.fixedDeltaTime;
             else currentStamina = Math.Min(maxStamina, currentStamina + staminaRecovery * Time.fixedDeltaTime);
-            jump = false;
+            jump = autoCrouch = false;
             if (isRolling && (rollTime -= Time.fixedDeltaTime) <= 0) isRolling = false;
+            UpdateActions();
             if (lockMovement || ragdolled || !onGround) return;
-            speed = input.magnitude;
+            speed = usingLadder ? input.y : input.magnitude;
+            if (usingLadder) return;
             Vector3 step = new Vector3(input.x, 0, input.y) * ((canSprint ? sprintSpeed : moveSpeed) * Time.fixedDeltaTime);
+            if (draggableBox) step = transform.rotation * step;
             transform.position = transform.position + step;
             if (draggableBox) draggableBox.transform.position = draggableBox.transform.position + step;
             RotateWithCamera();
+        }
+
+        // An action (climb, step up, jump over, ladder enter or exit) ends after actionDuration and
+        // clears its flag; an ended ladder entry keeps the character on the ladder until an exit ends.
+        void UpdateActions()
+        {
+            bool running = climbUp || stepUp || jumpOver || enterLadderBottom || enterLadderTop || exitLadderBottom || exitLadderTop;
+            actionTime = running ? actionTime + Time.fixedDeltaTime : 0;
+            if (actionTime >= actionDuration)
+            {
+                usingLadder = (usingLadder || enterLadderBottom || enterLadderTop) && !exitLadderBottom && !exitLadderTop;
+                climbUp = stepUp = jumpOver = enterLadderBottom = enterLadderTop = exitLadderBottom = exitLadderTop = running = false;
+                actionTime = 0;
+            }
+            actions = running || usingLadder;
         }
 
         protected void ReduceStamina(float value, bool accumulative)

@@ -10,7 +10,8 @@ namespace UnityEngine
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state = "";
 
-        public Vector3 velocity { get { return Vector3.zero; } }
+        // The root-motion velocity of the playing animation, set by the host as the state is.
+        public Vector3 velocity;
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }

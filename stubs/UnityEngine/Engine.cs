@@ -28,12 +28,11 @@ namespace UnityEngine
             Load(buildIndex);
         }
 
-        // Back to a fresh start: no objects, scenes, prefs, logs or input; time at zero.
+        // Back to a fresh start: no scene objects, scenes, prefs, logs or input; time at zero.
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) go.DestroyNow();
+            Clear();
             scenes.Clear();
-            destroyQueue.Clear();
             pendingScene = null;
             sceneIndex = -1;
             sceneName = "";
@@ -96,8 +95,7 @@ namespace UnityEngine
         static void Load(int buildIndex)
         {
             pendingScene = null;
-            foreach (GameObject go in objects.ToArray()) go.DestroyNow();
-            destroyQueue.Clear();
+            Clear();
             sceneIndex = buildIndex;
             sceneName = scenes[buildIndex].name;
             Debug.Log("Scene loaded: " + buildIndex + " " + sceneName);
@@ -106,6 +104,14 @@ namespace UnityEngine
             building = false;
             foreach (GameObject go in objects.ToArray())
                 if (go.activeInHierarchy && go.transform.parent == null) Wake(go);
+        }
+
+        // Destroys the scene's objects; prefabs, with their children, stay.
+        static void Clear()
+        {
+            foreach (GameObject go in objects.ToArray())
+                if (!go.transform.root.gameObject.isAsset) go.DestroyNow();
+            destroyQueue.Clear();
         }
 
         // Makes the object a prefab asset: out of the scene, copied by Instantiate.
