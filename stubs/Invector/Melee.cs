@@ -83,11 +83,11 @@ namespace Invector
         void UpdateLockOn(bool value)
         {
             lockTarget = null;
+            if (!value) return;
             Vector3 player = GameObject.FindGameObjectWithTag("Player").transform.position;
-            if (value)
-                foreach (GameObject guard in GameObject.FindGameObjectsWithTag("Enemy"))
-                    if (!lockTarget || Vector3.Distance(guard.transform.position, player) < Vector3.Distance(lockTarget.position, player))
-                        lockTarget = guard.transform;
+            foreach (GameObject guard in GameObject.FindGameObjectsWithTag("Enemy"))
+                if (!lockTarget || Vector3.Distance(guard.transform.position, player) < Vector3.Distance(lockTarget.position, player))
+                    lockTarget = guard.transform;
         }
 
         // Moves the lock to the next guard on that side of the view: right (1) or left (-1).
