@@ -94,7 +94,7 @@ public class HealthScript : MonoBehaviour {
         if (HealthSlider)
         {
             HealthSlider.value -= Intensity * HealthDecreaseFactor;
-            if (HealthSlider.value <= 0)
+            if (HealthSlider.value <= 0 && !isDead)
             {
                 isDead = true;                
                 Anim.SetBool("Dead", true);
@@ -127,7 +127,7 @@ public class HealthScript : MonoBehaviour {
         }
         else if (healthBar)
         {
-            if ((healthBar.transform.localScale.y - (Intensity * HealthDecreaseFactor / 100)) <= 0)
+            if (healthBar.transform.localScale.y > 0 && (healthBar.transform.localScale.y - (Intensity * HealthDecreaseFactor / 100)) <= 0)
             {
                 healthBar.transform.localScale = new Vector3(healthBar.transform.localScale.x, 0, healthBar.transform.localScale.z);
                 EnemyCount--;

@@ -49,7 +49,7 @@ AudioSource btnTap;
 
 	void Start () 
 	{
-		PlayerPrefs.SetInt ("Sound", 1);
+		PlayerPrefs.SetInt ("Sound", PlayerPrefs.GetInt ("Sound", 1));
 		Time.timeScale = 1;
 		// The black overlay clears almost at once; MovePlayer fades it back to full alpha before a
 		// level change.
@@ -60,7 +60,7 @@ AudioSource btnTap;
 		// CheckUnlockedLevels fills only the first 10 slots.
 		LevelButtons = new GameObject[16] ;
 		Time.timeScale = 1;
-		PlayerPrefs.SetInt ("Sound", 1);
+		PlayerPrefs.SetInt ("Sound", PlayerPrefs.GetInt ("Sound", 1));
         btnTap = GameObject.Find("BtnTap").GetComponent<AudioSource>();
 		if (PlayerPrefs.GetInt ("Sound", 1) == 1) 
 		{
@@ -89,8 +89,8 @@ AudioSource btnTap;
 					GameObject.Find ("BGsound").GetComponent<TweenVolume> ().to = 1.0f;
 					GameObject.Find ("BGsound").GetComponent<TweenVolume> ().duration = 1.5f;
 					GameObject.Find ("BGsound").GetComponent<TweenVolume> ().PlayForward ();
-					// Removes the added TweenVolume after 1 s so repeated visits do not stack
-					// components.
+					// Removes the added TweenVolume after 1.5 s, when it ends, so repeated visits do not
+					// stack components.
 					StartCoroutine ("RemoveTweenVol");
 				}
                 SoundBtn.GetComponent<RawImage>().texture = SoundText[1];
@@ -160,7 +160,7 @@ AudioSource btnTap;
 
     IEnumerator RemoveTweenVol()
     {
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(1.5f);
 		Destroy (GameObject.Find ("BGsound").GetComponent<TweenVolume> ());
     }
 

@@ -73,6 +73,7 @@ public class CombatTests : EngineTest
         Assert.Equal(0.8f, enemies[0].GetComponent<HealthScript>().healthBar.transform.localScale.y, 4);
         enemies[0].SendMessage("ApplyDamage", 80f);
         Assert.Equal(0, enemies[0].GetComponent<HealthScript>().healthBar.transform.localScale.y);
+        enemies[0].SendMessage("ApplyDamage", 20f);
         Assert.Equal(2, HealthScript.EnemyCount);
 
         player.SendMessage("ApplyDamage", 100f);

@@ -60,7 +60,7 @@ public class MenuTests : EngineTest
         Assert.NotNull(BGsound.GetComponent<TweenVolume>());
         Engine.Run(0.5f);
         Assert.InRange(BGsound.volume, 0.4f, 0.6f);
-        Engine.Run(0.6f);
+        Engine.Run(1.1f);
         Assert.Null(BGsound.GetComponent<TweenVolume>());
     }
 
@@ -161,6 +161,9 @@ public class MenuTests : EngineTest
         menu.SoundBtnPressed();
         Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
         Assert.Same(menu.SoundText[1], sound.texture);
+        menu.SoundBtnPressed();
+        Open();
+        Assert.Same(menu.SoundText[0], menu.SoundBtn.GetComponent<RawImage>().texture);
 
         menu.MusicBtnPressed();
         Assert.Equal(0, PlayerPrefs.GetInt("Music"));

@@ -192,6 +192,14 @@ public class PlayerTests : EngineTest
         Assert.Equal(1, Logged("equipped"));
         Assert.Same(sword._meleeWeapon, ctl.meleeManager.currentMeleeWeaponRA);
         Assert.True(ctl.btnEquip.activeSelf);
+        sword._meleeWeapon.meleeType = vMeleeWeapon.MeleeType.All;
+        sword._meleeWeapon.handEquip = vMeleeWeapon.HandEquip.LeftHand;
+        ctl.SendMessage("OnTriggerStay", sword.GetComponent<Collider>());
+        Input.SetAxis("D-Pad Horizontal", 0);
+        Engine.Frame();
+        Input.SetAxis("D-Pad Horizontal", -1);
+        Engine.Frame();
+        Assert.Same(sword._meleeWeapon, ctl.meleeManager.currentMeleeWeaponLA);
         sword.transform.position = new Vector3(9, 0, 0);
         Input.SetAxis("D-Pad Horizontal", 0);
         Engine.Frame();

@@ -29,7 +29,7 @@ namespace Invector
     public class vMeleeWeapon : MonoBehaviour
     {
         public enum MeleeType { All, Attack, Defense }
-        public enum HandEquip { BothHand, RightHand }
+        public enum HandEquip { BothHand, RightHand, LeftHand }
 
         public MeleeType meleeType = MeleeType.Attack;
         public HandEquip handEquip = HandEquip.RightHand;

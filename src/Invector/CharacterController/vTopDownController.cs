@@ -924,10 +924,10 @@ namespace Invector.CharacterController
             else if (side == -1)
             {
                 // Two-handed weapons are never equipped on the left. Defense weapons are accepted
-                // there, and All weapons pass the same hand test as on the right.
+                // there, and All weapons marked BothHand or LeftHand.
                 if (weapon.useTwoHand) return false;
                 if (weapon.meleeType == vMeleeWeapon.MeleeType.All)
-                    if (weapon.handEquip == vMeleeWeapon.HandEquip.BothHand || weapon.handEquip == vMeleeWeapon.HandEquip.RightHand)
+                    if (weapon.handEquip == vMeleeWeapon.HandEquip.BothHand || weapon.handEquip == vMeleeWeapon.HandEquip.LeftHand)
                         return true;
                 if (weapon.meleeType == vMeleeWeapon.MeleeType.Defense)
                     return true;
