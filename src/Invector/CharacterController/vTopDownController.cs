@@ -86,7 +86,7 @@ namespace Invector.CharacterController
             if (!lockMovement && !ragdolled)
             {
                 ControllerInput();      // update ControllerInput
-                InteractInput();        // update InterceptInput
+                InteractInput();        // update InteractInput
                 JumpInput();            // update JumpInput
                 RollInput();            // update rollInput
                 CrouchInput();          // update CrouchInput
@@ -205,7 +205,7 @@ namespace Invector.CharacterController
                     if (UIM.GameplayUI.activeInHierarchy)
                         inputDir = new Vector2(CFInput.GetAxis("Horizontal"), CFInput.GetAxis("Vertical"));
                     else
-                        inputDir = new Vector2(0f, 0f);
+                        inputDir = Vector2.zero;
 
                 }
                 else if (inputType == vThirdPersonInput.InputType.KeyBoard)
@@ -435,38 +435,38 @@ namespace Invector.CharacterController
             string triggerDragBoxInput = actionsController.DragBox.input.ToString();
 
             // get action object
-            GameObject ActionSpawnFin = CheckActionObject();
+            GameObject actionObject = CheckActionObject();
 
-            if (ActionSpawnFin != null)
+            if (actionObject != null)
             {
                 // Only UnityException is caught and logged here; other exceptions propagate.
                 try
                 {
-                    if (ActionSpawnFin.CompareTag("ClimbUp"))
+                    if (actionObject.CompareTag("ClimbUp"))
                     {
-                        ActionInput(ActionSpawnFin, ref climbUp, triggerActionInput);
-                        CheckForDraggableObject(ActionSpawnFin, triggerDragBoxInput);
+                        ActionInput(actionObject, ref climbUp, triggerActionInput);
+                        CheckForDraggableObject(actionObject, triggerDragBoxInput);
                     }
 
-                    else if (ActionSpawnFin.CompareTag("StepUp"))
-                        ActionInput(ActionSpawnFin, ref stepUp, triggerActionInput);
+                    else if (actionObject.CompareTag("StepUp"))
+                        ActionInput(actionObject, ref stepUp, triggerActionInput);
 
-                    else if (ActionSpawnFin.CompareTag("JumpOver"))
-                        ActionInput(ActionSpawnFin, ref jumpOver, triggerActionInput);
+                    else if (actionObject.CompareTag("JumpOver"))
+                        ActionInput(actionObject, ref jumpOver, triggerActionInput);
 
-                    else if (ActionSpawnFin.CompareTag("EnterLadderBottom") && !jump)
-                        ActionInput(ActionSpawnFin, ref enterLadderBottom, triggerActionInput);
+                    else if (actionObject.CompareTag("EnterLadderBottom") && !jump)
+                        ActionInput(actionObject, ref enterLadderBottom, triggerActionInput);
 
-                    else if (ActionSpawnFin.CompareTag("EnterLadderTop") && !jump)
-                        ActionInput(ActionSpawnFin, ref enterLadderTop, triggerActionInput);
+                    else if (actionObject.CompareTag("EnterLadderTop") && !jump)
+                        ActionInput(actionObject, ref enterLadderTop, triggerActionInput);
 
-                    else if (ActionSpawnFin.CompareTag("AutoCrouch"))
+                    else if (actionObject.CompareTag("AutoCrouch"))
                     {
                         autoCrouch = true;
                     }
-                    else if (ActionSpawnFin.CompareTag("Weapon"))
+                    else if (actionObject.CompareTag("Weapon"))
                     {
-                        PickUpMeleeWeaponInput(ActionSpawnFin, "D-Pad Horizontal");
+                        PickUpMeleeWeaponInput(actionObject, "D-Pad Horizontal");
                         if (btnEquip && !btnEquip.activeSelf)
                         {
                             btnEquip.SetActive(true);
@@ -480,7 +480,7 @@ namespace Invector.CharacterController
             }
             else
             {
-                // reset the trigger info when actionSpawnFin is null
+                // reset the trigger info when actionObject is null
                 if (hud != null)
                 {
                     if (hud.showInteractiveText)
@@ -494,7 +494,7 @@ namespace Invector.CharacterController
             }
             // The equip button is hidden whenever no action object is found, and shown again only
             // by a Weapon trigger.
-            if (ActionSpawnFin == null && btnEquip)
+            if (actionObject == null && btnEquip)
             {
                 btnEquip.SetActive(false);
             }
@@ -553,8 +553,7 @@ namespace Invector.CharacterController
             if (hud != null) hud.HideActionText();
 
             matchTarget = triggerAction.target;                 // send the matchtarget position to MatchTarget method
-            Quaternion newrotation = hitObject.transform.rotation;
-            transform.rotation = newrotation;
+            transform.rotation = hitObject.transform.rotation;
             animator.SetTrigger("ResetState");
         }
 
@@ -639,7 +638,7 @@ namespace Invector.CharacterController
 
         protected void SwitchTargets()
         {
-            if ((bool)tpCamera.lockTarget)
+            if (tpCamera.lockTarget)
             {
                 if (inputType == vThirdPersonInput.InputType.KeyBoard)
                 {
