@@ -111,7 +111,7 @@ public class GamePlayManager : MonoBehaviour
 		// With empty text the loop never runs, so the OK button is never shown.
 		while (i < text.Length) {
 			gradualText += text [i];
-			obj.text = gradualText + string.Empty;
+			obj.text = gradualText;
 			yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds (speed));
 			if (i == text.Length - 1) {
 				OkBtn.SetActive (true);
@@ -147,10 +147,10 @@ public class GamePlayManager : MonoBehaviour
 			Level_clockTime -= Time.deltaTime;
 		}
 		// For example, 125.7 s shows as 02:05.
-		int i = ((int)Level_clockTime % 60);
-		int j = ((int)Level_clockTime / 60);
+		int seconds = (int)Level_clockTime % 60;
+		int minutes = (int)Level_clockTime / 60;
 
-		timerText.text = j.ToString ("00") + ":" + i.ToString ("00");
+		timerText.text = minutes.ToString ("00") + ":" + seconds.ToString ("00");
 	}
 
 

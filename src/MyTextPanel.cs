@@ -66,7 +66,7 @@ public class MyTextPanel : MonoBehaviour {
 		obj.text = "_";
 		for (int i = 0; i < text.Length; i++) {
 			gradualText += text [i];
-			obj.text = gradualText + string.Empty;
+			obj.text = gradualText;
 			yield return new WaitForSeconds (speed);
 			if (i == text.Length - 1) {
 				transform.GetComponentInChildren<Button> ().interactable = true;
