@@ -255,12 +255,12 @@ public class EnemyAiScript : MonoBehaviour
 	{
 		if (canRoam) {
 			// Agent speed follows the animation's root-motion velocity.
-			agent.speed = (Anim.velocity).magnitude;
+			agent.speed = Anim.velocity.magnitude;
 			return;
 		} else {
 			if (Anim.GetBool ("Walking") || Anim.GetCurrentAnimatorStateInfo (0).IsTag ("MoveTree")) {
 				if (isMoving)
-					agent.speed = (Anim.velocity).magnitude;
+					agent.speed = Anim.velocity.magnitude;
 			}
 		}
 	}

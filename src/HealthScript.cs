@@ -114,7 +114,7 @@ public class HealthScript : MonoBehaviour {
                     GetComponent<Collider>().enabled = false;
                     if (GetComponent<bl_MiniMapItem>())
                     {
-                        GetComponent<bl_MiniMapItem>().DestroyItem(this);
+                        GetComponent<bl_MiniMapItem>().DestroyItem(true);
                     }
                     HealthSlider.gameObject.SetActive(false);
                     if (EnableAfterDeath)

@@ -36,7 +36,7 @@ public class HitCheck : MonoBehaviour {
         GetComponent<Collider>().enabled = false;
         if (ParentObj)
         {  
-            yield return new WaitForSeconds(ParentObj.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length / 2);
+            yield return new WaitForSeconds(ParentObj.GetCurrentAnimatorStateInfo(0).length / 2);
         }else
         {
             yield return new WaitForSeconds(.5f);

@@ -368,7 +368,7 @@ AudioSource btnTap;
         StartCoroutine("EnableModes", "level");
    }
 
-    public void LevelSelected(int sender )
+    public void LevelSelected(int level)
     {
         if (PlayerPrefs.GetInt("Sound") == 1)
         {
@@ -376,8 +376,8 @@ AudioSource btnTap;
         }
         CrossPromoImage.SetActive(false);
         buttons[4].GetComponent<TweenPosition>().PlayReverse();
-        // sender is a scene build index; wait() later loads that scene.
-        PlayerPrefs.SetInt("LevelSelected", sender);
+        // level is a scene build index; wait() later loads that scene.
+        PlayerPrefs.SetInt("LevelSelected", level);
         
         EnablePlayer();
     }
@@ -512,7 +512,7 @@ AudioSource btnTap;
 			// Child i is level i+1, and LevelBtnParent needs at least 10 children, each with a
 			// Button and an "unlock" child. For example, UnLockedLevels = 3 opens children 0 to 2
 			// and locks 3 to 9.
-			LevelButtons [i] = (LevelBtnParent.transform.GetChild(i)).gameObject;
+			LevelButtons [i] = LevelBtnParent.transform.GetChild(i).gameObject;
 			if (i+1 <= UnlockedLevel) {
 
 				LevelBtnParent.transform.GetChild (i).gameObject.GetComponent<Button> ().interactable = true;
