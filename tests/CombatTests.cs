@@ -4,7 +4,8 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-// L9-L18 and L23 on the example's level scene (its player and guards), with the objects each job adds.
+// Damage, enemy AI, stealth, projectiles and walkers on the example's level scene (its player and guards),
+// with the objects each test adds.
 public class CombatTests : EngineTest
 {
     static Slider Health(GameObject go) { return go.GetComponent<HealthScript>().HealthSlider; }

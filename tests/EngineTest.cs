@@ -20,7 +20,7 @@ public abstract class EngineTest
     protected GameObject player;
     protected GameObject[] enemies;
 
-    // Opens the example's level n and runs its first frame; extra adds the job's own objects while
+    // Opens the example's level n and runs its first frame; extra adds the test's own objects while
     // the scene is built.
     protected void Level(int n, System.Action extra = null)
     {

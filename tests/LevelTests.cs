@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// L1-L8 and L19-L22 on the example's level scene, with the objects each job adds.
+// Level flow, end points, talks and cut scenes on the example's level scene, with the objects each test adds.
 public class LevelTests : EngineTest
 {
     [Fact]

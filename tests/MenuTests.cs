@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// M1-M11 on the example's main menu scene.
+// The example's main menu scene and its buttons.
 public class MenuTests : EngineTest
 {
     MainMenu menu;

@@ -3,7 +3,7 @@ using Invector.CharacterController;
 using UnityEngine;
 using Xunit;
 
-// P1-P8: the player of the example's level scene, driven through the input device.
+// The player of the example's level scene, driven through the input device.
 public class PlayerTests : EngineTest
 {
     vTopDownController ctl;
